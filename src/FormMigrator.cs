@@ -1,0 +1,27 @@
+using VALNEVIK.Huxley.Forms.Migration.Premier;
+
+namespace VALNEVIK.Huxley.Forms.Migration
+{
+    public static class FormMigrator
+    {
+        /// <summary>
+        /// Picks the conversion path from the runtime type of the definition. A null definition, or
+        /// any other subtype, is not migrated and returns false.
+        /// </summary>
+        public static bool MigrateForm(FormDefinition premierFormDefinition, string migratedFormName)
+        {
+            if (premierFormDefinition is PremierFormDefinition _premierFormDefinition)
+            {
+                return PremierMigrationUtilities.MigrateForm(_premierFormDefinition, migratedFormName);
+            }
+
+            if (premierFormDefinition is BusinessBasicFormDefinition _businessBasicFormDefinition)
+            {
+                return BusinessBasicMigrationUtilities.MigrateForm(_businessBasicFormDefinition, migratedFormName);
+            }
+
+            // Returning false here means no conversion path matched.
+            return false;
+        }
+    }
+}
