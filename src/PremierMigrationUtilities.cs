@@ -4,19 +4,12 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media;
-using VALNEVIK.Huxley.RF.API.Core.Views;
 using VALNEVIK.Huxley.RF.API.FormTemplates;
 using VALNEVIK.Huxley.RF.API.FormTemplates.Views;
-using VALNEVIK.Huxley.RF.Core.Presentation.Controls.RibbonComponents;
-using VALNEVIK.Huxley.RF.Core.Presentation.Serialization;
 using VALNEVIK.Huxley.RF.Data.Models.DataModels.Base;
 using VALNEVIK.Huxley.RF.Forms.Controls;
-using VALNEVIK.Huxley.RF.Forms.Extensions;
 using VALNEVIK.Huxley.Forms.Migration.Premier;
 using VALNEVIK.Huxley.Forms.Migration.Resources;
-using VALNEVIK.Huxley.RF.Forms.Views.Base;
-using VALNEVIK.Huxley.RF.Forms.Windows;
-using VALNEVIK.Huxley.RF.Forms.Windows.Components;
 using VALNEVIK.Huxley.RF.Forms.ViewModels.Invoices.Item;
 using VALNEVIK.Huxley.RF.Forms.ViewModels.Invoices.Service;
 using VALNEVIK.Huxley.RF.Forms.ViewModels.Invoices.Professional;
@@ -29,10 +22,8 @@ using VALNEVIK.Huxley.RF.Forms.ViewModels.MailingLabels;
 using VALNEVIK.Huxley.RF.API.FormTemplates.WorkspaceViewModel;
 using VALNEVIK.Huxley.RF.Core.Presentation.Utils;
 using VALNEVIK.Huxley.RF.Core.Presentation.Controls;
-using VALNEVIK.Huxley.RF.Core.Presentation.Views;
 using VALNEVIK.Huxley.RF.Forms.ViewModels.Cheque.LaserCheque;
 using VALNEVIK.Huxley.API.Configuration;
-using VALNEVIK.Huxley.RF.API.Core.ViewModels;
 using System.Windows.Data;
 
 namespace VALNEVIK.Huxley.Forms.Migration
@@ -194,8 +185,8 @@ namespace VALNEVIK.Huxley.Forms.Migration
         }
 
         /// <summary>
-        /// Detail options print always or on the last page, like their page equivalents. Normal and
-        /// any unlisted option fall to Never.
+        /// Detail options print always or on the last page, like their page equivalents. Any unlisted
+        /// option falls to Never.
         /// </summary>
         public static FormControlPrintOption ToFormControlPrintOption(this PremierFormFieldPrintOption premierFieldPrintOption)
         {
@@ -502,7 +493,7 @@ namespace VALNEVIK.Huxley.Forms.Migration
                         var dataField = field as DataField;
 
                         // Fields without a mapping may be page numbers, migrate them to RFPageNumber
-                        if(dataField.FieldInfo.FieldData.CustomFormFlagData.FormPrintOptionType == PremierFormFieldPrintOption.Normal ||
+                        if(dataField.FieldInfo.FieldData.CustomFormFlagData.FormPrintOptionType == PremierFormFieldPrintOption.EveryPage ||
                             dataField.FieldInfo.FieldData.CustomFormFlagData.FormPrintOptionType == PremierFormFieldPrintOption.FirstPage ||
                             dataField.FieldInfo.FieldData.CustomFormFlagData.FormPrintOptionType == PremierFormFieldPrintOption.LastPage)
                         {
@@ -885,7 +876,7 @@ namespace VALNEVIK.Huxley.Forms.Migration
         /// Converts points to WPF device-independent pixels at 96 per inch. For example, 12 pt
         /// gives 16 px and 10 pt gives about 13.33 px.
         /// </summary>
-        internal static double GetFontSizeInPx(double fontSizePt) => fontSizePt * 96.0 / 72.0;
+        internal static double GetFontSizeInPx(this short fontSizePt) => fontSizePt * 96.0 / 72.0;
 
         /// <summary>
         /// Premier justification values: 1 is centre, 2 and 3 are both right, and anything else is
@@ -1017,7 +1008,7 @@ namespace VALNEVIK.Huxley.Forms.Migration
             return Tuple.Create(decorations, foWeight, foStyle);
         }
 
-        internal static void SetTextAndFontStylesForLabels(FormLabel lbl, PremierFontStyle pfontStyle)
+        internal static void SetTextAndFontStylesForLabels(this FormLabel lbl, PremierFontStyle pfontStyle)
         {
             var decorationResult = GetTextDecorations(pfontStyle);
 

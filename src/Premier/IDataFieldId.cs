@@ -6,11 +6,6 @@ namespace VALNEVIK.Huxley.Forms.Migration.Premier
     using System.Windows;
     using System.Windows.Controls;
     using System.Windows.Media;
-    using VALNEVIK.Huxley.RF.Data.Models.FormsDataModels;
-    using VALNEVIK.Huxley.RF.Data.Models.FormsDataModels.Base;
-    using VALNEVIK.Huxley.RF.Forms.Helpers;
-    using AddressBookDataModels = VALNEVIK.Huxley.RF.Data.Models.FormsDataModels.AddressBook;
-    using AddressBookImageTypes = VALNEVIK.Huxley.RF.Data.Models.FormsDataModels.AddressBook.ImageTypes;
 
 public interface IDataFieldId
 {

@@ -1,9 +1,6 @@
 namespace VALNEVIK.Huxley.Forms.Migration.Resources
 {
 using System;
-using VALNEVIK.Huxley.IAPI.Export.CustomFormDesigner.Properties;
-using VALNEVIK.Huxley.Utilities.FileAccess;
-using VALNEVIK.Huxley.IAPI.Resources;
 
     /// <summary>
     /// Type of Field.

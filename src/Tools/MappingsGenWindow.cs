@@ -109,7 +109,7 @@ namespace VALNEVIK.Huxley.Forms.Migration.Tools
                 var mappingsNotFound = new List<PremierHuxleyFormFieldMapping>();
                 foreach (PremierHuxleyFormFieldMapping item in inputMappingCollection.Mappings)
                 {
-                    if (item.HuxleyField.FieldType == HuxleyFieldType.DataField)
+                    if (item.HuxleyField.FieldType == HuxleyFieldType.Field)
                     {
                         if (!FindAndReplace(item, SelectedModelType))
                         {

@@ -11,22 +11,10 @@ using System.Windows.Input;
 using System.Windows.Media;
 using System.Windows.Threading;
 using VALNEVIK.Huxley.API.Configuration;
-using VALNEVIK.Huxley.Data.Tools;
 using VALNEVIK.Huxley.Forms.Migration.Resources;
-using VALNEVIK.Huxley.Core.Presentation.Resources;
-using VALNEVIK.Huxley.API.Localisation;
-using VALNEVIK.Huxley.IAPI.GetUI;
-using VALNEVIK.Huxley.Forms.Functionality.PDF;
-using VALNEVIK.Huxley.API.SharedBusinessLogic;
-using VALNEVIK.Huxley.Data.IO.Import;
-using VALNEVIK.Huxley.Data.Repository;
-using VALNEVIK.Huxley.Forms.Functionality;
-using VALNEVIK.Huxley.Utilities;
 using System.Windows.Controls;
-using VALNEVIK.Huxley.API.BusinessEvents.FunctionDemux;
 using System.Windows.Navigation;
 using System.Diagnostics;
-using VALNEVIK.Huxley.API.Forms.WIP;
 
 namespace VALNEVIK.Huxley.Forms.Migration.UI
 {
