@@ -310,6 +310,7 @@ namespace VALNEVIK.Huxley.Forms.Migration.UI
                                                                                 txtMessage.Foreground = Brushes.Blue;
                                                                                 txtMessage.Text = "Migration Completed.";
                                                                                 _canRestartMigration = true;                                                                                
+                                                                                btnShowMigratedForms.IsEnabled = true;
                                                                             }
                                                    ));
             // On cancel the worker aborts itself through DestroyMigrationThread, so nothing after
@@ -418,8 +419,13 @@ namespace VALNEVIK.Huxley.Forms.Migration.UI
             mappingGenWindow.Show();
         }
 
+        /// <summary>
+        /// Lists the forms whose last run migrated them, one a line.
+        /// </summary>
         private void OnShowMigratedFormsButtonClick(object sender, RoutedEventArgs e)
-        {            
+        {
+            var migratedForms = (_formFileInfos ?? new List<PremierForm>()).Where(f => f.HasMigrated == true).Select(f => f.FormName);
+            MessageBox.Show(string.Join(Environment.NewLine, migratedForms), "Migrated Forms");
         }
     }
 
