@@ -58,7 +58,7 @@ namespace VALNEVIK.Huxley.Forms.Migration.Tests
                 }
 
                 var formModel = typeof(RFDataModel).Assembly.GetType(mappings.First(m => m.HuxleyField.FieldType == HuxleyFieldType.Field).HuxleyField.ModelType);
-                var tables = new FormDataContext().GetTableInfos(FormTemplateType.LaserCheque, formModel).Select(t => DataModelsUtil.GetElementType(t.PropertyType));
+                var tables = new FormDataContext().GetTableInfos(FormTemplateType.LaserCheque, formModel).Select(t => DataModelsUtil.GetElementType(t.PropertyType)).ToList();
                 foreach (var mapping in mappings)
                 {
                     var field = mapping.HuxleyField;
