@@ -1,5 +1,6 @@
 // Stand-in for the host product: its region setting, utilities and logging, as plain replacements
-// that let the migration run. Not the host's code.
+// that let the migration run; pictures are saved as PNG files in the custom forms folder's Images
+// folder. Not the host's code.
 namespace VALNEVIK.Huxley.API.Configuration
 {
     public enum ComplianceRegion
@@ -59,6 +60,7 @@ namespace VALNEVIK.Huxley.RF.Core.Presentation.Utils
     using System.Diagnostics;
     using System.IO;
     using System.Windows.Media.Imaging;
+    using VALNEVIK.Huxley.RF.API.FormTemplates.WorkspaceViewModel;
 
     public static class RFLogger
     {
@@ -71,20 +73,16 @@ namespace VALNEVIK.Huxley.RF.Core.Presentation.Utils
     public static class ImageSourceUtility
     {
         /// <summary>
-        /// Hands the image to WPF as a PNG held in memory.
+        /// Saves the image as a new PNG file in the Images folder of the custom forms, and hands it to
+        /// WPF by that file's URI, so that a saved form names the picture by its path.
         /// </summary>
         public static BitmapImage ImageToBitmapImage(System.Drawing.Image image)
         {
-            var stream = new MemoryStream();
-            image.Save(stream, System.Drawing.Imaging.ImageFormat.Png);
-            stream.Position = 0;
-
-            var bitmap = new BitmapImage();
-            bitmap.BeginInit();
-            bitmap.CacheOption = BitmapCacheOption.OnLoad;
-            bitmap.StreamSource = stream;
-            bitmap.EndInit();
-            return bitmap;
+            var folder = Path.Combine(FormWorkspaceViewModel.CustomFormsFolder, "Images");
+            var path = Path.Combine(folder, Guid.NewGuid().ToString("N") + ".png");
+            Directory.CreateDirectory(folder);
+            image.Save(path, System.Drawing.Imaging.ImageFormat.Png);
+            return new BitmapImage(new Uri(path));
         }
     }
 }

@@ -27,7 +27,7 @@ namespace VALNEVIK.Huxley.RF.API.FormTemplates.WorkspaceViewModel
     /// </summary>
     public abstract class FormWorkspaceViewModel : IFormWorkspaceViewModel
     {
-        private static readonly string CustomFormsFolder =
+        internal static readonly string CustomFormsFolder =
             Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments), "Huxley", "Custom Forms");
 
         private readonly Type _dataModelType;
