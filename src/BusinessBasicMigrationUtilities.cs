@@ -530,11 +530,11 @@ namespace VALNEVIK.Huxley.Forms.Migration
                                         }
                                     }
 
-                                    // The whole gap becomes left padding of this column, and the
-                                    // other half of the gap is added to its width, so the two
-                                    // columns together absorb the full gap. With pad 20 and width
-                                    // 60, this column becomes 70 wide.
-                                    huxTblCol.Padding = new Thickness(pad, 0, DEFAULT_CELL_PADDING, 0);
+                                    // The other half of the gap is added to this column's width
+                                    // and becomes its left padding, so the two columns together
+                                    // absorb the full gap. With pad 20 and width 60, this column
+                                    // becomes 70 wide.
+                                    huxTblCol.Padding = new Thickness(pad / 2, 0, DEFAULT_CELL_PADDING, 0);
                                     huxTblCol.Width = mapping.Key.RectPx.Width + (pad / 2);
                                 }
                                 else

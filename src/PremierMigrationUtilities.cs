@@ -714,7 +714,7 @@ namespace VALNEVIK.Huxley.Forms.Migration
                             }
 
 
-                            tableColumn.Padding = new Thickness(diff / 1, 0, DEFAULT_CELL_PADDING, 0);
+                            tableColumn.Padding = new Thickness(diff / 2, 0, DEFAULT_CELL_PADDING, 0);
                             tableColumn.Width = column.Key.RectPx.Width + diff / 2;
 
                         }

@@ -115,12 +115,12 @@ namespace VALNEVIK.Huxley.Forms.Migration.UI
         #region private methods
 
         /// <summary>
-        /// Prompts only while the worker thread reports Running; a finished or never-started run
-        /// lets the window close at once.
+        /// Prompts while the worker thread is alive, also while it waits on the Dispatcher; a
+        /// finished or never-started run lets the window close at once.
         /// </summary>
         private void MigratorWindowClosing(object sender, CancelEventArgs e)
         {
-            if (_progressWindowThread == null || _progressWindowThread.ThreadState != System.Threading.ThreadState.Running)
+            if (_progressWindowThread == null || !_progressWindowThread.IsAlive)
             {
                 return;
             }
