@@ -685,7 +685,7 @@ namespace VALNEVIK.Huxley.Forms.Migration
                         // Horizontal gap between this column and the one to its left. For example,
                         // a previous column at left 100 and width 50 followed by this one at left
                         // 170 gives a gap of 20. The previous column grows by 10, this column
-                        // grows by 10, and this column gets a left padding of 20.
+                        // grows by 10, and this column gets a left padding of 10.
                         var diff = column.Key.RectPx.Left - (prevColumn.Key.RectPx.Left + prevColumn.Key.RectPx.Width);
 
                         if (diff > 0)
