@@ -48,7 +48,7 @@ namespace VALNEVIK.Huxley.Forms.Migration
             try
             {
                 //Resolve Huxley form definition
-                HuxleyFormDefinition huxFormDef = PremierMigrationUtilities.ToHuxleyFormDefintion(premierFormDefinition.HeaderInfo.PremierFormType);
+                HuxleyFormDefinition huxFormDef = PremierMigrationUtilities.ToHuxleyFormDefinition(premierFormDefinition.HeaderInfo.PremierFormType);
 
                 //if category is unknown or DISMS forms (no need to handle these forms)
                 if (huxFormDef.Category == FormCategories.Unknown || huxFormDef.Category == FormCategories.DISMS)

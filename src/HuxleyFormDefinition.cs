@@ -16,7 +16,7 @@ namespace VALNEVIK.Huxley.Forms.Migration
 
         public FormCategories Category { get; set; }
         public FormSubCategories SubCategory { get; set; }
-        public string MappingResourceFileRalativePath { get; set; }
+        public string MappingResourceFileRelativePath { get; set; }
 
     }
 }

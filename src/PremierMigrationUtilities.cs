@@ -54,7 +54,7 @@ namespace VALNEVIK.Huxley.Forms.Migration
         /// Payslips get a category but no resource. P60 forms and unlisted types keep None with a
         /// null path.
         /// </summary>
-        public static HuxleyFormDefinition ToHuxleyFormDefintion(this PremierCustomFormTypes premierFormType)
+        public static HuxleyFormDefinition ToHuxleyFormDefinition(this PremierCustomFormTypes premierFormType)
         {
             var formCategory = FormCategories.None;
             var formSubCategory = FormSubCategories.None;
@@ -179,7 +179,7 @@ namespace VALNEVIK.Huxley.Forms.Migration
             {
                 Category = formCategory,
                 SubCategory = formSubCategory,
-                MappingResourceFileRalativePath = mappingRelativeResourcePath
+                MappingResourceFileRelativePath = mappingRelativeResourcePath
             };
 
         }
@@ -216,7 +216,7 @@ namespace VALNEVIK.Huxley.Forms.Migration
 
             try
             {
-                var formDef = premierFormDefinition.HeaderInfo.PremierFormType.ToHuxleyFormDefintion();
+                var formDef = premierFormDefinition.HeaderInfo.PremierFormType.ToHuxleyFormDefinition();
 
                 // A statement counts as an MPS form if any active data field uses one of the three
                 // reference or barcode ids. This choice selects the MPowered workspace view model
@@ -378,7 +378,7 @@ namespace VALNEVIK.Huxley.Forms.Migration
             // Bold, Italic, Underline, Strikethrough
             SetTextAndFontStylesForLabels(rfTextBox, fontStyle);
 
-            // Text Alignemnt - Horizontal
+            // Text Alignment - Horizontal
             var justification = premierField.FieldInfo.FieldData.CustomFormFlagData.Justification;
 
             rfTextBox.TextAlignment = GetTextAlignment(justification);

@@ -19,7 +19,7 @@ namespace VALNEVIK.Huxley.Forms.Migration.Tests
         [Fact]
         public void GetMappingMatchesIdAndFieldType()
         {
-            var serviceInvoice = PremierCustomFormTypes.MCF_SERVINV.ToHuxleyFormDefintion();
+            var serviceInvoice = PremierCustomFormTypes.MCF_SERVINV.ToHuxleyFormDefinition();
 
             var mapping = Mappings.GetMapping(serviceInvoice, 102, HuxleyFieldType.TableColumn);
 
@@ -27,7 +27,7 @@ namespace VALNEVIK.Huxley.Forms.Migration.Tests
             Assert.Equal("VALNEVIK.Huxley.RF.Data.Models.FormsDataModels.InvoiceLineModel", mapping.HuxleyField.ModelType);
             Assert.Null(Mappings.GetMapping(serviceInvoice, 102, HuxleyFieldType.Field));
             Assert.Null(Mappings.GetMapping(serviceInvoice, 30, HuxleyFieldType.Field));
-            Assert.Null(Mappings.GetMapping(PremierCustomFormTypes.MCF_PAYSLIP.ToHuxleyFormDefintion(), 1, HuxleyFieldType.Field));
+            Assert.Null(Mappings.GetMapping(PremierCustomFormTypes.MCF_PAYSLIP.ToHuxleyFormDefinition(), 1, HuxleyFieldType.Field));
         }
 
         /// <summary>
@@ -41,18 +41,18 @@ namespace VALNEVIK.Huxley.Forms.Migration.Tests
             var assembly = typeof(PremierFormResourceUtility).Assembly;
             var serializer = new XmlSerializer(typeof(PremierHuxleyFormFieldMappingCollection));
             var formDefs = Enum.GetValues(typeof(PremierCustomFormTypes)).Cast<PremierCustomFormTypes>()
-                .Select(t => t.ToHuxleyFormDefintion()).Where(d => d.MappingResourceFileRalativePath != null).ToList();
+                .Select(t => t.ToHuxleyFormDefinition()).Where(d => d.MappingResourceFileRelativePath != null).ToList();
             const string prefix = "VALNEVIK.Huxley.Forms.Migration.Resources.Australia.";
 
             Assert.Equal(21, formDefs.Count);
-            Assert.Equal(formDefs.Select(d => prefix + d.MappingResourceFileRalativePath).OrderBy(n => n),
+            Assert.Equal(formDefs.Select(d => prefix + d.MappingResourceFileRelativePath).OrderBy(n => n),
                          assembly.GetManifestResourceNames().Where(n => n.EndsWith(".xml")).OrderBy(n => n));
 
             var meanings = new Dictionary<int, string>();
             foreach (var formDef in formDefs)
             {
                 List<PremierHuxleyFormFieldMapping> mappings;
-                using (var stream = assembly.GetManifestResourceStream(prefix + formDef.MappingResourceFileRalativePath))
+                using (var stream = assembly.GetManifestResourceStream(prefix + formDef.MappingResourceFileRelativePath))
                 {
                     mappings = ((PremierHuxleyFormFieldMappingCollection)serializer.Deserialize(stream)).Mappings;
                 }
@@ -63,7 +63,7 @@ namespace VALNEVIK.Huxley.Forms.Migration.Tests
                 {
                     var field = mapping.HuxleyField;
                     var model = typeof(RFDataModel).Assembly.GetType(field.ModelType);
-                    var where = formDef.MappingResourceFileRalativePath + " id " + mapping.DataFieldId;
+                    var where = formDef.MappingResourceFileRelativePath + " id " + mapping.DataFieldId;
 
                     Assert.True(model != null && model.GetProperty(field.FieldName) != null, where);
                     Assert.True(field.FieldType == HuxleyFieldType.Field ? model == formModel : tables.Contains(model), where);

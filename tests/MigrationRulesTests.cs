@@ -24,11 +24,11 @@ namespace VALNEVIK.Huxley.Forms.Migration.Tests
         [InlineData(PremierCustomFormTypes.MCF_W2S, FormCategories.None, FormSubCategories.None, null)]
         public void FormTypesMapToCategoryAndMappingFile(PremierCustomFormTypes formType, FormCategories category, FormSubCategories subCategory, string path)
         {
-            var formDef = formType.ToHuxleyFormDefintion();
+            var formDef = formType.ToHuxleyFormDefinition();
 
             Assert.Equal(category, formDef.Category);
             Assert.Equal(subCategory, formDef.SubCategory);
-            Assert.Equal(path, formDef.MappingResourceFileRalativePath);
+            Assert.Equal(path, formDef.MappingResourceFileRelativePath);
         }
 
         [Theory]

@@ -43,7 +43,7 @@ namespace VALNEVIK.Huxley.Forms.Migration.Resources
         /// </summary>
         public PremierHuxleyFormFieldMapping GetMapping(HuxleyFormDefinition formDef, int dataFieldId, HuxleyFieldType type)
         {
-            var path = formDef.MappingResourceFileRalativePath;
+            var path = formDef.MappingResourceFileRelativePath;
             if (path == null)
             {
                 return null;

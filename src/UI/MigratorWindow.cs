@@ -95,10 +95,10 @@ namespace VALNEVIK.Huxley.Forms.Migration.UI
             // Canada uses the NZ link; every other region uses the AU link.
             if (ProductComplianceRegion == ComplianceRegion.Canada)
             {
-                LnkHelpMirating.NavigateUri = new Uri(NZHelpLink);
+                LnkHelpMigrating.NavigateUri = new Uri(NZHelpLink);
             }else
             {
-                LnkHelpMirating.NavigateUri = new Uri(AUHelpLink);
+                LnkHelpMigrating.NavigateUri = new Uri(AUHelpLink);
             }            
         }
 
@@ -336,7 +336,7 @@ namespace VALNEVIK.Huxley.Forms.Migration.UI
                               new Action(() =>
                                              {
                                                  var percentage = progressPercentage;
-                                                 progessMigration.Value= percentage;
+                                                 progressMigration.Value= percentage;
                                              }));
         }
 
@@ -373,7 +373,7 @@ namespace VALNEVIK.Huxley.Forms.Migration.UI
         /// </summary>
         private void ResetMigration()
         {
-            progessMigration.Value = 0;
+            progressMigration.Value = 0;
             premierFormsItemsControl.IsEnabled = true;
             // Runs before SetItemSource, so it clears the forms already bound; forms from a newly
             // picked folder start in their initial state.
@@ -520,7 +520,7 @@ namespace VALNEVIK.Huxley.Forms.Migration.UI
     /// Visible only strictly between 0 and 100, so a progress bar at 0 or complete is hidden.
     /// Expects a boxed double; any other type throws on the cast.
     /// </summary>
-    public class DoubleToVisiblityConverter : System.Windows.Data.IValueConverter
+    public class DoubleToVisibilityConverter : System.Windows.Data.IValueConverter
     {
         public object Convert(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture)
         {
