@@ -149,8 +149,8 @@ namespace VALNEVIK.Huxley.Forms.Migration
         {
             if (prmTextField != null)
             {
-                short fieldFontId = (short)prmTextField.FieldInfo.FieldData.FontStuff.FontId;
-                short fieldFontSize = (short)prmTextField.FieldInfo.FieldData.FontStuff.Size;
+                short fieldFontId = prmTextField.FieldInfo.FieldData.FontStuff.FontId;
+                short fieldFontSize = prmTextField.FieldInfo.FieldData.FontStuff.Size;
                 // A font id not listed in UsedFonts leaves the label's default font family.
                 string fontFamily = usedFonts.ContainsKey(fieldFontId) ? usedFonts[fieldFontId] : null;
                 PremierFontStyle premierFontStyle = prmTextField.FieldInfo.FieldData.FontStuff.FontStyle;
@@ -204,8 +204,8 @@ namespace VALNEVIK.Huxley.Forms.Migration
         {
             if (prmDataField != null)
             {
-                short fieldFontId = (short)prmDataField.FieldInfo.FieldData.FontStuff.FontId;
-                short fieldFontSize = (short)prmDataField.FieldInfo.FieldData.FontStuff.Size;
+                short fieldFontId = prmDataField.FieldInfo.FieldData.FontStuff.FontId;
+                short fieldFontSize = prmDataField.FieldInfo.FieldData.FontStuff.Size;
                 string fontFamily = usedFonts.ContainsKey(fieldFontId) ? usedFonts[fieldFontId] : null;
                 PremierFontStyle premierFontStyle = prmDataField.FieldInfo.FieldData.FontStuff.FontStyle;
 

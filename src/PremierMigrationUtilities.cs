@@ -314,17 +314,15 @@ namespace VALNEVIK.Huxley.Forms.Migration
         {
             if (prmTextField != null)
             {
-                var txtField = prmTextField;
-
                 var rfTextBox = new FormLabel()
                 {
-                    Text = txtField.Text,
+                    Text = prmTextField.Text,
                     TextWrapping = TextWrapping.Wrap,
                 };
 
                 rfTextBox.StrokeThickness = 0;
                 rfTextBox.Stroke = null;
-                SetCommonTextBoxProperties(rfTextBox, txtField, usedFonts);
+                SetCommonTextBoxProperties(rfTextBox, prmTextField, usedFonts);
 
                 return rfTextBox;
             }
@@ -336,8 +334,6 @@ namespace VALNEVIK.Huxley.Forms.Migration
         {
             if (prmDataField != null)
             {
-                var txtField = prmDataField;
-
                 var rfTextBox = new FormDataBoundLabel()
                 {
                     TextWrapping = TextWrapping.Wrap,
@@ -345,7 +341,7 @@ namespace VALNEVIK.Huxley.Forms.Migration
 
                 rfTextBox.StrokeThickness = 0;
                 rfTextBox.Stroke = null;
-                SetCommonTextBoxProperties(rfTextBox, txtField, usedFonts);
+                SetCommonTextBoxProperties(rfTextBox, prmDataField, usedFonts);
                 return rfTextBox;
             }
 
@@ -485,8 +481,7 @@ namespace VALNEVIK.Huxley.Forms.Migration
                         rfLineField.Mode = ViewMode.Print;
 
                         rfLineField.FormControlPrintOption = lineField.FieldInfo.FieldData.CustomFormFlagData.FormPrintOptionType.ToFormControlPrintOption();
-                        var rfLineFieldToAdd = rfLineField;
-                        formView.BodyItems.Add(rfLineFieldToAdd);
+                        formView.BodyItems.Add(rfLineField);
                     }
                     else if (field is DataField)
                     {
@@ -691,11 +686,10 @@ namespace VALNEVIK.Huxley.Forms.Migration
                         if (diff > 0)
                         {
                             // divide the whitespace between the column before it and itself!
-                            var prevColumn2 = prevColumn;
                             // The previous column is found again by its binding path. If two
                             // columns bind the same field name, the first one added is the one
                             // that gets widened.
-                            var prevColumnControl = formTable.Columns.OfType<FormTableColumn>().Where(c => c.Binding != null && ((System.Windows.Data.Binding)c.Binding).Path.Path == prevColumn2.Value.HuxleyField.FieldName);
+                            var prevColumnControl = formTable.Columns.OfType<FormTableColumn>().Where(c => c.Binding != null && ((System.Windows.Data.Binding)c.Binding).Path.Path == prevColumn.Value.HuxleyField.FieldName);
 
                             if (prevColumnControl.Count() > 0)
                             {

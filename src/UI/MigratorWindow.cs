@@ -335,8 +335,7 @@ namespace VALNEVIK.Huxley.Forms.Migration.UI
             Dispatcher.Invoke(DispatcherPriority.Background,
                               new Action(() =>
                                              {
-                                                 var percentage = progressPercentage;
-                                                 progressMigration.Value= percentage;
+                                                 progressMigration.Value= progressPercentage;
                                              }));
         }
 
@@ -393,8 +392,7 @@ namespace VALNEVIK.Huxley.Forms.Migration.UI
         private void CanNextCommandExecute(object sender, CanExecuteRoutedEventArgs e)
         {
             // Next is available only after a folder pick found at least one .frm file.
-            var allowNext = _formFileInfos != null && _formFileInfos.Count > 0;
-            e.CanExecute = allowNext;
+            e.CanExecute = _formFileInfos != null && _formFileInfos.Count > 0;
         }
 
         private void OnNextButtonClick(object sender, RoutedEventArgs e)
