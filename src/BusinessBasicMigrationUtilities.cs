@@ -293,16 +293,16 @@ namespace VALNEVIK.Huxley.Forms.Migration
                     else if (premierField is BBRectangleField)
                     {
                         //Rectangle
-                        BBRectangleField prmTextField = premierField as BBRectangleField;
+                        BBRectangleField prmRectangleField = premierField as BBRectangleField;
 
                         RFRectangle huxRFRect = new RFRectangle
                         {
-                            StrokeThickness = prmTextField.FieldInfo.FieldData.PenWidth,
+                            StrokeThickness = prmRectangleField.FieldInfo.FieldData.PenWidth,
                             Stroke = Brushes.Black
                         };
 
-                        SetCommonFieldProperties(prmTextField, huxRFRect);
-                        huxRFRect.FormControlPrintOption = prmTextField.FieldInfo.FieldData.CustomFormFlagData.FormPrintOptionType.ToFormControlPrintOption();
+                        SetCommonFieldProperties(prmRectangleField, huxRFRect);
+                        huxRFRect.FormControlPrintOption = prmRectangleField.FieldInfo.FieldData.CustomFormFlagData.FormPrintOptionType.ToFormControlPrintOption();
 
                         formView.BodyItems.Add(huxRFRect);
                     }
@@ -433,13 +433,13 @@ namespace VALNEVIK.Huxley.Forms.Migration
             {
                 // Detail-line fields sharing the same top edge (in inches) become one table;
                 // fields on different rows, even a fraction apart, produce separate tables.
-                var verticallyGroupedfields = tableColumnMappings.GroupBy(c => c.Key.RectInches.Top, c => c);
+                var verticallyGroupedFields = tableColumnMappings.GroupBy(c => c.Key.RectInches.Top, c => c);
 
-                foreach (var groupedfield in verticallyGroupedfields)
+                foreach (var groupedField in verticallyGroupedFields)
                 {
                     double tableWidth = 0;
-                    double tableXPos = groupedfield.Min(t => t.Key.RectPx.X);
-                    double tableYPos = groupedfield.Min(t => t.Key.RectPx.Y);
+                    double tableXPos = groupedField.Min(t => t.Key.RectPx.X);
+                    double tableYPos = groupedField.Min(t => t.Key.RectPx.Y);
 
                     FormTable formTable = new FormTable
                     {
@@ -457,7 +457,7 @@ namespace VALNEVIK.Huxley.Forms.Migration
 
                     // Columns are added left to right so the gap to the previous field can be
                     // measured; the group order itself is not used.
-                    var orderedFields = groupedfield.OrderBy(c => c.Key.RectInches.Left);
+                    var orderedFields = groupedField.OrderBy(c => c.Key.RectInches.Left);
 
                     KeyValuePair<BBDataField, PremierHuxleyFormFieldMapping> previousMapping = default(KeyValuePair<BBDataField, PremierHuxleyFormFieldMapping>);
 
@@ -563,12 +563,12 @@ namespace VALNEVIK.Huxley.Forms.Migration
                     // the halves of any gaps added above.
                     tableWidth = formTable.Columns.Where(col => col.Width.UnitType == DataGridLengthUnitType.Pixel).Aggregate(0.0, (current, col) => current + col.Width.Value);
 
-                    var verticallyGroupedfieldPrintOptions = orderedFields.Select(c => c.Key.FieldInfo.FieldData.CustomFormFlagData.FormPrintOptionType);
+                    var verticallyGroupedFieldPrintOptions = orderedFields.Select(c => c.Key.FieldInfo.FieldData.CustomFormFlagData.FormPrintOptionType);
                     // The table prints with the option of the leftmost field in the group, even
                     // when the other fields in the group have different options. PrintRecord is
                     // used only when the group is empty.
-                    formTable.FormControlPrintOption = verticallyGroupedfieldPrintOptions.Count() > 0 ?
-                        verticallyGroupedfieldPrintOptions.FirstOrDefault().ToFormControlPrintOption() :
+                    formTable.FormControlPrintOption = verticallyGroupedFieldPrintOptions.Count() > 0 ?
+                        verticallyGroupedFieldPrintOptions.FirstOrDefault().ToFormControlPrintOption() :
                         FormControlPrintOption.PrintRecord;
                     // The data collection comes from the first column's table name, which may be
                     // empty if no matching table was found; later columns are assumed to share it.

@@ -10,14 +10,14 @@ namespace VALNEVIK.Huxley.Forms.Migration
         /// </summary>
         public static bool MigrateForm(FormDefinition premierFormDefinition, string migratedFormName)
         {
-            if (premierFormDefinition is PremierFormDefinition _premierFormDefinition)
+            if (premierFormDefinition is PremierFormDefinition premierDefinition)
             {
-                return PremierMigrationUtilities.MigrateForm(_premierFormDefinition, migratedFormName);
+                return PremierMigrationUtilities.MigrateForm(premierDefinition, migratedFormName);
             }
 
-            if (premierFormDefinition is BusinessBasicFormDefinition _businessBasicFormDefinition)
+            if (premierFormDefinition is BusinessBasicFormDefinition businessBasicDefinition)
             {
-                return BusinessBasicMigrationUtilities.MigrateForm(_businessBasicFormDefinition, migratedFormName);
+                return BusinessBasicMigrationUtilities.MigrateForm(businessBasicDefinition, migratedFormName);
             }
 
             // Returning false here means no conversion path matched.

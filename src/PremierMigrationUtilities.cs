@@ -212,7 +212,7 @@ namespace VALNEVIK.Huxley.Forms.Migration
         /// </summary>
         public static bool MigrateForm(FormDefinition premierFormDefinition, string migratedFormName)
         {
-            var failed = false;
+            var migrated = false;
 
             try
             {
@@ -275,17 +275,17 @@ namespace VALNEVIK.Huxley.Forms.Migration
 
                     // The result of SaveAsCustom is the value this method returns. The second
                     // argument is always true here.
-                    failed = formWorkspaceViewModel.SaveAsCustom(migratedFormName, true);
+                    migrated = formWorkspaceViewModel.SaveAsCustom(migratedFormName, true);
                 }
             }
             catch (Exception ex)
             {
-                failed = false;
+                migrated = false;
 
                 RFLogger.LogError(ex);
             }
 
-            return failed;
+            return migrated;
         }
 
         private static void SetCommonFieldProperties(Field prmFormField, FrameworkElement huxFormField)
@@ -300,12 +300,12 @@ namespace VALNEVIK.Huxley.Forms.Migration
                 huxFormField.HorizontalAlignment = HorizontalAlignment.Left;
                 huxFormField.VerticalAlignment = VerticalAlignment.Top;
 
-                var formView = huxFormField as IFormControl;
-                if(formView != null)
+                var formControl = huxFormField as IFormControl;
+                if(formControl != null)
                 {
                     // Controls that implement IFormControl are switched to print mode so they
                     // render as printed output rather than as editable controls.
-                    formView.Mode = ViewMode.Print; 
+                    formControl.Mode = ViewMode.Print; 
                 }
             }
         }
@@ -495,19 +495,19 @@ namespace VALNEVIK.Huxley.Forms.Migration
 
                             // A field with no mapping is passed to MigratePageNumber, which adds a
                             // control only for the page number id.
-                            var tableColumnMapping = PremierFormResourceUtil.GetMapping(formDef, dataField.DataFieldId, HuxleyFieldType.Field);
+                            var fieldMapping = PremierFormResourceUtil.GetMapping(formDef, dataField.DataFieldId, HuxleyFieldType.Field);
 
-                            if (tableColumnMapping != null)
+                            if (fieldMapping != null)
                             {
                                 var dbLabel = GetDataBoundLabel(dataField, premierFormDefinition.UsedFonts);
-                                dbLabel.DataField = tableColumnMapping.HuxleyField.FieldName;
+                                dbLabel.DataField = fieldMapping.HuxleyField.FieldName;
 
                                 // Attempt to update the data field to use the right format
                                 var modelType = formView.DataModelType;
                                 // The data model property is looked up by the mapped field name.
                                 // The display format is applied only when that property and its
                                 // field info exist.
-                                var dataFieldProperty = modelType.GetProperty(tableColumnMapping.HuxleyField.FieldName);
+                                var dataFieldProperty = modelType.GetProperty(fieldMapping.HuxleyField.FieldName);
                                 if (dataFieldProperty != null)
                                 {
                                     var formTemplateType = ((IFormWorkspaceViewModel)formView.WorkspaceViewModel).FormTemplate;
@@ -554,10 +554,10 @@ namespace VALNEVIK.Huxley.Forms.Migration
                         var label = new FormBarcodeLabel();
 
                         // A barcode with no mapping is still added, but without a data binding.
-                        var tableColumnMapping = PremierFormResourceUtil.GetMapping(formDef, fieldId, HuxleyFieldType.Field);
-                        if( tableColumnMapping != null && tableColumnMapping.HuxleyField != null)
+                        var fieldMapping = PremierFormResourceUtil.GetMapping(formDef, fieldId, HuxleyFieldType.Field);
+                        if( fieldMapping != null && fieldMapping.HuxleyField != null)
                         {
-                            label.DataField = tableColumnMapping.HuxleyField.FieldName;
+                            label.DataField = fieldMapping.HuxleyField.FieldName;
                         }
                         
                         SetCommonFieldProperties(barcodeField, label);
@@ -630,7 +630,7 @@ namespace VALNEVIK.Huxley.Forms.Migration
                 };
                 formView.BodyItems.Add(formTable);
 
-                var tmpDataTable = new List<string>();
+                var dataTableNames = new List<string>();
                 var groupColumns = group.OrderBy(o => o.Key.RectInches.Left);
                 KeyValuePair<DataField, PremierHuxleyFormFieldMapping> prevColumn = default(KeyValuePair<DataField, PremierHuxleyFormFieldMapping>);
 
@@ -646,7 +646,7 @@ namespace VALNEVIK.Huxley.Forms.Migration
                     // Finds the collection on the data model whose element type matches the
                     // mapping's model type. The first result in the group binds the table.
                     var dataTableName = GetDataTableName(formView, formView.DataModelType, column);
-                    tmpDataTable.Add(dataTableName);
+                    dataTableNames.Add(dataTableName);
 
                     var tableColumn = new FormTableColumn()
                     {
@@ -736,7 +736,7 @@ namespace VALNEVIK.Huxley.Forms.Migration
 
                 // The table width is the sum of pixel-width columns only. This total includes the
                 // gap halves added above.
-                var w = formTable.Columns.Where(col => col.Width.UnitType == DataGridLengthUnitType.Pixel).Aggregate(0.0, (current, col) => current + col.Width.Value);
+                var width = formTable.Columns.Where(col => col.Width.UnitType == DataGridLengthUnitType.Pixel).Aggregate(0.0, (current, col) => current + col.Width.Value);
 
                 // Re-enumerates the left-to-right ordering, so this includes columns that were
                 // skipped for lying off the page.
@@ -747,8 +747,8 @@ namespace VALNEVIK.Huxley.Forms.Migration
                 formTable.FormControlPrintOption = (printOptions.Count() > 0 ? printOptions.FirstOrDefault().ToFormControlPrintOption() : FormControlPrintOption.FormControlPrintOptionAlways);
 
                 // use the first available mapping to bind this table to a collection on the data model
-                formTable.DataCollection = tmpDataTable.FirstOrDefault();
-                formTable.Width = w;
+                formTable.DataCollection = dataTableNames.FirstOrDefault();
+                formTable.Width = width;
                 formTable.Height = height;
                 // The table is placed at the smallest left and the smallest top among all fields
                 // in the group, including skipped ones.
@@ -912,9 +912,9 @@ namespace VALNEVIK.Huxley.Forms.Migration
             }
         }
 
-        internal static void SetTextAndFontStylesForTextBlock(TextBlock lbl, PremierFontStyle pfontStyle)
+        internal static void SetTextAndFontStylesForTextBlock(TextBlock lbl, PremierFontStyle premierFontStyle)
         {
-            var decorationResult = GetTextDecorations(pfontStyle);
+            var decorationResult = GetTextDecorations(premierFontStyle);
 
             var decoration = decorationResult.Item1;
             var fontWeight = decorationResult.Item2;
@@ -932,20 +932,20 @@ namespace VALNEVIK.Huxley.Forms.Migration
         /// weight and style with no decoration. Where underline and strikeout are both set, only
         /// underline is applied.
         /// </summary>
-        private static Tuple<System.Windows.TextDecorationCollection, FontWeight, FontStyle> GetTextDecorations(PremierFontStyle pfontStyle)
+        private static Tuple<System.Windows.TextDecorationCollection, FontWeight, FontStyle> GetTextDecorations(PremierFontStyle premierFontStyle)
         {
-            var foWeight = FontWeights.Normal;
-            var foStyle = FontStyles.Normal;
+            var fontWeight = FontWeights.Normal;
+            var fontStyle = FontStyles.Normal;
             System.Windows.TextDecorationCollection decorations = null;
 
-            switch (pfontStyle)
+            switch (premierFontStyle)
             {
                 case PremierFontStyle.Bold:
-                    foWeight = FontWeights.Bold;
+                    fontWeight = FontWeights.Bold;
                     break;
 
                 case PremierFontStyle.Italic:
-                    foStyle = FontStyles.Italic;
+                    fontStyle = FontStyles.Italic;
                     break;
 
                 case PremierFontStyle.Underline:
@@ -961,50 +961,50 @@ namespace VALNEVIK.Huxley.Forms.Migration
                     break;
 
                 case PremierFontStyle.Italic | PremierFontStyle.Strikeout:
-                    foStyle = FontStyles.Italic;
+                    fontStyle = FontStyles.Italic;
                     decorations = TextDecorations.Strikethrough;
                     break;
 
                 case PremierFontStyle.Italic | PremierFontStyle.Underline:
-                    foStyle = FontStyles.Italic;
+                    fontStyle = FontStyles.Italic;
                     decorations = TextDecorations.Underline;
                     break;
 
                 case PremierFontStyle.Bold | PremierFontStyle.Strikeout:
                     decorations = TextDecorations.Strikethrough;
-                    foWeight = FontWeights.Bold;
+                    fontWeight = FontWeights.Bold;
                     break;
 
                 case PremierFontStyle.Bold | PremierFontStyle.Underline:
                     decorations = TextDecorations.Underline;
-                    foWeight = FontWeights.Bold;
+                    fontWeight = FontWeights.Bold;
                     break;
 
                 case PremierFontStyle.Bold | PremierFontStyle.Italic:
-                    foStyle = FontStyles.Italic;
-                    foWeight = FontWeights.Bold;
+                    fontStyle = FontStyles.Italic;
+                    fontWeight = FontWeights.Bold;
                     break;
 
                 case PremierFontStyle.Bold | PremierFontStyle.Italic | PremierFontStyle.Underline:
-                    foStyle = FontStyles.Italic;
-                    foWeight = FontWeights.Bold;
+                    fontStyle = FontStyles.Italic;
+                    fontWeight = FontWeights.Bold;
                     decorations = TextDecorations.Underline;
                     break;
                 case PremierFontStyle.Bold | PremierFontStyle.Italic | PremierFontStyle.Underline | PremierFontStyle.Strikeout:
-                    foStyle = FontStyles.Italic;
-                    foWeight = FontWeights.Bold;
+                    fontStyle = FontStyles.Italic;
+                    fontWeight = FontWeights.Bold;
                     decorations = TextDecorations.Underline;
                     break;
                 default:
                     break;
             }
 
-            return Tuple.Create(decorations, foWeight, foStyle);
+            return Tuple.Create(decorations, fontWeight, fontStyle);
         }
 
-        internal static void SetTextAndFontStylesForLabels(this FormLabel lbl, PremierFontStyle pfontStyle)
+        internal static void SetTextAndFontStylesForLabels(this FormLabel lbl, PremierFontStyle premierFontStyle)
         {
-            var decorationResult = GetTextDecorations(pfontStyle);
+            var decorationResult = GetTextDecorations(premierFontStyle);
 
             var decoration = decorationResult.Item1;
             var fontWeight = decorationResult.Item2;

@@ -27,14 +27,14 @@ namespace VALNEVIK.Huxley.Forms.Migration.UI
         /// Null until a folder is picked; the Next and Migrate commands test for null before
         /// counting it.
         /// </summary>
-        private List<PremierForm> _formFileInfos;        
+        private List<PremierForm> _premierForms;        
         
         /// <summary>
         /// Drives the Back command, so Back stays disabled from the start of a run until a
         /// completion handler sets this again.
         /// </summary>
         private volatile bool _canRestartMigration = true;
-        private Thread _progressWindowThread;
+        private Thread _migrationThread;
 
         /// <summary>
         /// Set on the UI thread and read by the worker between forms; volatile makes the worker see
@@ -120,7 +120,7 @@ namespace VALNEVIK.Huxley.Forms.Migration.UI
         /// </summary>
         private void MigratorWindowClosing(object sender, CancelEventArgs e)
         {
-            if (_progressWindowThread == null || !_progressWindowThread.IsAlive)
+            if (_migrationThread == null || !_migrationThread.IsAlive)
             {
                 return;
             }
@@ -169,10 +169,10 @@ namespace VALNEVIK.Huxley.Forms.Migration.UI
             var formFiles = rootDirectory.GetFiles("*.frm");
             // A new pick replaces the previous list; the items control shows it only after Next
             // calls ResetMigration.
-            _formFileInfos = new List<PremierForm>();
+            _premierForms = new List<PremierForm>();
             foreach (var formFile in formFiles)
             {
-                _formFileInfos.Add(new PremierForm(formFile));
+                _premierForms.Add(new PremierForm(formFile));
             }
         }
 
@@ -184,7 +184,7 @@ namespace VALNEVIK.Huxley.Forms.Migration.UI
         private void CanReadPremierFormCommandExecute(object sender, CanExecuteRoutedEventArgs e)
         {
             // Migrate needs at least one selected form and a completed reset since the last run.
-            var canExecute = _formFileInfos != null && _formFileInfos.Count(f => f.IsSelected) > 0;
+            var canExecute = _premierForms != null && _premierForms.Count(f => f.IsSelected) > 0;
             e.CanExecute = canExecute && _canMigrate;
         }
 
@@ -202,12 +202,12 @@ namespace VALNEVIK.Huxley.Forms.Migration.UI
             // Deferred query: the selection is evaluated on the worker thread, once for Count and
             // again in the loop, so selection must stay frozen (AllowSelection is false) while it
             // runs.
-            var selectedForms = _formFileInfos.Where(f => f.IsSelected);
-            _progressWindowThread = new Thread(() => PerformMigration(selectedForms));
+            var selectedForms = _premierForms.Where(f => f.IsSelected);
+            _migrationThread = new Thread(() => PerformMigration(selectedForms));
             // STA because the worker reads forms through components that may need a
             // single-threaded apartment; it never touches UI except through the Dispatcher.
-            _progressWindowThread.SetApartmentState(ApartmentState.STA);
-            _progressWindowThread.Start();
+            _migrationThread.SetApartmentState(ApartmentState.STA);
+            _migrationThread.Start();
         }
 
         /// <summary>
@@ -358,12 +358,12 @@ namespace VALNEVIK.Huxley.Forms.Migration.UI
         /// </summary>
         private void DestroyMigrationThread()
         {
-            if(_progressWindowThread == null)
+            if(_migrationThread == null)
             {
                 return;
             }
-            _progressWindowThread.Abort();
-            _progressWindowThread = null;
+            _migrationThread.Abort();
+            _migrationThread = null;
         }
 
         /// <summary>
@@ -377,7 +377,7 @@ namespace VALNEVIK.Huxley.Forms.Migration.UI
             // Runs before SetItemSource, so it clears the forms already bound; forms from a newly
             // picked folder start in their initial state.
             premierFormsItemsControl.Reset();
-            premierFormsItemsControl.SetItemSource(_formFileInfos);
+            premierFormsItemsControl.SetItemSource(_premierForms);
             panelProgressInfo.Visibility = Visibility.Hidden;
             premierFormsItemsControl.AllowSelection = true;
             _cancelMigration = false;
@@ -392,7 +392,7 @@ namespace VALNEVIK.Huxley.Forms.Migration.UI
         private void CanNextCommandExecute(object sender, CanExecuteRoutedEventArgs e)
         {
             // Next is available only after a folder pick found at least one .frm file.
-            e.CanExecute = _formFileInfos != null && _formFileInfos.Count > 0;
+            e.CanExecute = _premierForms != null && _premierForms.Count > 0;
         }
 
         private void OnNextButtonClick(object sender, RoutedEventArgs e)
@@ -422,7 +422,7 @@ namespace VALNEVIK.Huxley.Forms.Migration.UI
         /// </summary>
         private void OnShowMigratedFormsButtonClick(object sender, RoutedEventArgs e)
         {
-            var migratedForms = (_formFileInfos ?? new List<PremierForm>()).Where(f => f.HasMigrated == true).Select(f => f.FormName);
+            var migratedForms = (_premierForms ?? new List<PremierForm>()).Where(f => f.HasMigrated == true).Select(f => f.FormName);
             MessageBox.Show(string.Join(Environment.NewLine, migratedForms), "Migrated Forms");
         }
     }
